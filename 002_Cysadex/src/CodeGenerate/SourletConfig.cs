@@ -1,0 +1,9 @@
+namespace Cysadex.CodeGenerate
+{
+    /// <summary>
+    /// Empty placeholder handed to sourlets through Init and SourletRequest.
+    /// </summary>
+    public class SourletConfig
+    {
+    }
+}
