@@ -17,5 +17,10 @@ namespace Cysadex.Services
         /// The implementation clears the schema's columns and reloads them in place.
         /// </summary>
         void RefreshTableSchema(TableSchema tableSchema);
+
+        /// <summary>
+        /// 重新加载数据表的子关系;子表的列要先加载,因为它们按名称查找。
+        /// </summary>
+        void SetTableChildRelations(TableSchema tableSchema);
 	}
 }

@@ -41,10 +41,16 @@ namespace Cysadex.Services
 
         public void RefreshTableSchema(TableSchema tableSchema)
         {
-            // The columns are emptied first, so the DAO reloads them into an empty collection.
+            // The columns and keys are emptied first, so the DAO reloads them into empty collections.
             tableSchema.Columns.Clear();
+            tableSchema.Keys.Clear();
 
             _dao.RefreshTableSchema(tableSchema);
+        }
+
+        public void SetTableChildRelations(TableSchema tableSchema)
+        {
+            _dao.SetTableChildRelations(tableSchema);
         }
         #endregion
     }

@@ -5,7 +5,7 @@ namespace Cysadex.Util
 	/// <summary>
 	/// StringUtil类提供字符串操作工具方法。
 	/// </summary>
-	public sealed class StringUtil
+	public static class StringUtil
 	{
         public const char Dot = '.';
 
@@ -36,15 +36,6 @@ namespace Cysadex.Util
         /// </summary>
         public const char SingleQuote = '\'';
 
-		#region Constructors
-		
-		/// <summary>
-		/// The private constructor prevents instances. All members are static.
-		/// </summary>
-		private StringUtil(){}
-	
-		#endregion	
-	
 		#region Methods
 
         /// <summary> 
@@ -52,7 +43,7 @@ namespace Cysadex.Util
         /// </summary> 
         /// <param name="s">要格式化的字符串</param> 
         /// <returns>返回首字母小写的字符串</returns> 
-        public static string ToLowerFirstChar(string s)
+        public static string ToLowerFirstChar(this string s)
         {
             // Null, empty and whitespace-only input all return an empty string, never null.
             if (string.IsNullOrWhiteSpace(s))
@@ -69,7 +60,7 @@ namespace Cysadex.Util
         /// </summary> 
         /// <param name="s">要格式化的字符串</param> 
         /// <returns>返回首字母大写的字符串</returns> 
-        public static string ToUpperFirstChar(string s)
+        public static string ToUpperFirstChar(this string s)
         {
             if (string.IsNullOrWhiteSpace(s))
             {

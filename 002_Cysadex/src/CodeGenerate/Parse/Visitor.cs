@@ -86,8 +86,7 @@ namespace Cysadex.CodeGenerate.Parse
             _out.Write(text);
         }
         /// <summary>
-        /// Comments are written to the output as // lines; a backslash is not escaped and can break
-        /// the generated literal.
+        /// Comments are written to the output as // lines.
         /// </summary>
         public override void Visit(Comment comment)
         {
@@ -103,6 +102,9 @@ namespace Cysadex.CodeGenerate.Parse
                         break;
                     case '\"':
                         sb.Append('\\').Append('\"');
+                        break;
+                    case '\\':
+                        sb.Append('\\').Append('\\');
                         break;
                     case '\r':
                         break;
@@ -139,6 +141,9 @@ namespace Cysadex.CodeGenerate.Parse
                         break;
                     case '\"':
                         sb.Append('\\').Append('\"');
+                        break;
+                    case '\\':
+                        sb.Append('\\').Append('\\');
                         break;
                     case '\r':
                         break;
