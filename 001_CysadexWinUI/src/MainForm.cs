@@ -148,7 +148,7 @@ namespace Cysadex.WinUI
 
 		private void ShowData(TableSchema table)
 		{
-			_grid.DataSource = new CysadexFacade().GetData(table.SchemaName + "." + table.TableName);
+			_grid.DataSource = new CysadexFacade().GetData(string.IsNullOrEmpty(table.SchemaName) ? table.TableName : table.SchemaName + "." + table.TableName);
 			_tabs.SelectedIndex = 0;
 		}
 
