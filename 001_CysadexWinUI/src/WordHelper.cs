@@ -14,14 +14,25 @@ namespace Cysadex.WinUI
 		private WordHelper()
 		{
 			backgroundWorker1 = new BackgroundWorker();
+			backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundWorker1_RunWorkerCompleted);
 		}
 
 		BackgroundWorker backgroundWorker1;
 
 		/// <summary>
+		/// 后台生成文档出错时提示用户。
+		/// </summary>
+		void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+		{
+			if(e.Error != null)
+			{
+				System.Windows.Forms.MessageBox.Show(e.Error.Message, "生成文档出错", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+			}
+		}
+
+		/// <summary>
 		/// This runs on the BackgroundWorker's thread, and the Word automation calls are made from
-		/// that thread. No completion or error handler is attached, so an exception thrown here is
-		/// not reported to the caller.
+		/// that thread. An exception thrown here is shown to the user when the worker completes.
 		/// </summary>
 		void GenerateTableListDoc_DoWork(object sender, DoWorkEventArgs e)
 		{
@@ -393,6 +404,7 @@ namespace Cysadex.WinUI
 			oPara.Format.SpaceAfter = SPACEAFTER;
 
 			oPara.Range.InsertParagraphAfter();
+			oPara = document.Content.Paragraphs.Add(ref missing);
 
 			// As in WriteTableSchema, the saved formatting is applied to the paragraph that
 			// follows the heading, so the table that comes after it is not bold.
@@ -402,7 +414,6 @@ namespace Cysadex.WinUI
 
 			oPara.Range.Font.Name = "宋体";
 			oPara.Range.Font.Size = 10;
-			oPara = document.Content.Paragraphs.Add(ref missing);
 
 			Microsoft.Office.Interop.Word.Table table = document.Tables.Add(oPara.Range, 1, 3, ref missing, ref missing);
 			table.Borders.OutsideLineStyle = WdLineStyle.wdLineStyleSingle;
@@ -466,13 +477,13 @@ namespace Cysadex.WinUI
 			oPara.Format.SpaceAfter = SPACEAFTER;
 
 			oPara.Range.InsertParagraphAfter();
+			oPara = document.Content.Paragraphs.Add(ref missing);
 
 			oPara.Range.Bold = beforeBold;
 			oPara.Format.SpaceBefore = beforeSpaceBefore;
 			oPara.Format.SpaceAfter = beforeSpaceAfter;
 			oPara.Range.Font.Name = "宋体";
 			oPara.Range.Font.Size = 10;
-			oPara = document.Content.Paragraphs.Add(ref missing);
 
 			Microsoft.Office.Interop.Word.Table table = document.Tables.Add(oPara.Range, 1, 3, ref missing, ref missing);
 			table.Borders.OutsideLineStyle = WdLineStyle.wdLineStyleSingle;
