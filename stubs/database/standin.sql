@@ -37,16 +37,18 @@ SELECT c.table_catalog::text AS table_catalog, c.table_schema::text AS table_sch
 FROM information_schema_postgres.columns c
 JOIN information_schema.tables t ON t.table_schema = c.table_schema::text AND t.table_name = c.table_name::text;
 
--- SQL Server: string concatenation with +, and object_id for 'schema.table' and '[db].[schema].[table]'.
+-- SQL Server: string concatenation with +, and object_id for 'schema.table' and '[db].[schema].[table]';
+-- the parts are split at dots, except inside brackets.
 CREATE OPERATOR sys.+ (LEFTARG = text, RIGHTARG = text, FUNCTION = pg_catalog.textcat);
 
 CREATE FUNCTION sys.object_id(object_name text) RETURNS int LANGUAGE sql STABLE AS $$
-  SELECT c.oid::int FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace
-  WHERE c.relname = split_part(translate(object_name, '[]', ''), '.', -1)
-    AND n.nspname = split_part(translate(object_name, '[]', ''), '.', -2)
+  SELECT c.oid::int FROM pg_class c JOIN pg_namespace n ON n.oid = c.relnamespace,
+    (SELECT array_agg(coalesce(m[1], m[2])) AS p FROM regexp_matches(object_name, '\[([^]]*)\]|([^.[\]]+)', 'g') AS m) AS parts
+  WHERE c.relname = p[array_length(p, 1)] AND n.nspname = p[array_length(p, 1) - 1]
 $$;
 
--- SQL Server: sys.columns, sys.extended_properties (from COMMENT ON) and sys.systypes.
+-- SQL Server: sys.columns, sys.extended_properties (a COMMENT ON is the description, MS_Description)
+-- and sys.systypes.
 CREATE VIEW sys.columns AS
 SELECT a.attrelid::int AS object_id, a.attnum::int AS column_id, a.attname::text AS name,
        (a.attidentity <> '' OR coalesce(pg_get_expr(d.adbin, d.adrelid), '') LIKE 'nextval(%') AS is_identity
@@ -54,7 +56,7 @@ FROM pg_attribute a LEFT JOIN pg_attrdef d ON d.adrelid = a.attrelid AND d.adnum
 WHERE a.attnum > 0 AND NOT a.attisdropped;
 
 CREATE VIEW sys.extended_properties AS
-SELECT 1 AS class, d.objoid::int AS major_id, d.objsubid AS minor_id, d.description AS value
+SELECT 1 AS class, d.objoid::int AS major_id, d.objsubid AS minor_id, 'MS_Description'::text AS name, d.description AS value
 FROM pg_description d WHERE d.classoid = 'pg_catalog.pg_class'::regclass;
 
 CREATE VIEW sys.systypes AS

@@ -28,10 +28,18 @@ namespace Cysadex.Tests
             Assert.Equal("文本", varchar.DocDataType);
             Assert.Equal("varchar(50)", varchar.DataTypeWithLength);
 
-            Assert.Equal("System.Guid", Column<SqlColumn>("uniqueidentifier", 16, true).CSDataType);
+            Assert.Equal("System.Guid?", Column<SqlColumn>("uniqueidentifier", 16, true).CSDataType);
             Assert.Equal("DateTime?", Column<SqlColumn>("datetime", 8, true).CSDataType);
             Assert.Equal(string.Empty, Column<SqlColumn>("xml", 0, false).CSDataType);
             Assert.Equal("string", Column<SqlColumn>("xml", 0, false).DataSetDataType);
+
+            SqlColumn real = Column<SqlColumn>("real", 4, false);
+            Assert.Equal(new[] { "float", "float", "DbType.Single" }, new[] { real.CSDataType, real.DataSetDataType, real.EnterpriseLibraryDataType });
+            SqlColumn variant = Column<SqlColumn>("sql_variant", 0, false);
+            Assert.Equal(new[] { "System.Object", "System.Object" }, new[] { variant.CSDataType, variant.DataSetDataType });
+            SqlColumn tinyIdentity = Column<SqlColumn>("tinyint identity", 1, false);
+            Assert.Equal(new[] { "byte", "byte" }, new[] { tinyIdentity.CSDataType, tinyIdentity.DataSetDataType });
+            Assert.Equal("DbType.Double", Column<SqlColumn>("float", 8, false).EnterpriseLibraryDataType);
         }
 
         [Fact]
@@ -50,6 +58,9 @@ namespace Cysadex.Tests
 
             Assert.Equal("DateTime?", Column<OracleColumn>("DATE", 7, true).CSDataType);
             Assert.Equal("byte[]", Column<OracleColumn>("BLOB", 0, true).CSDataType);
+            Assert.Equal("DbType.Double", Column<OracleColumn>("BINARY_DOUBLE", 8, true).EnterpriseLibraryDataType);
+            OracleColumn clob = Column<OracleColumn>("CLOB", 4000, true);
+            Assert.Equal(new[] { "string", "DbType.String" }, new[] { clob.CSDataType, clob.EnterpriseLibraryDataType });
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using Cysadex.BusinessFacade;
 using Cysadex.Data;
 using Cysadex.DataAccess;
@@ -94,6 +96,7 @@ namespace Cysadex.Tests
             Assert.Same(customer.Columns["id"], Assert.Single(customer.Keys));
             Assert.True(customer.Columns["id"].AutoIncrement);
             Assert.Equal(new[] { "id", "name" }, database.Views["sample_customer_view"].Columns.Select(c => c.ColumnName));
+            Assert.Equal(2, database.Tables["sample.line"].Columns.Count);
         }
 
         [Fact]
@@ -112,6 +115,8 @@ namespace Cysadex.Tests
             TableRelation child = Assert.Single(customer.ChildRelations);
             Assert.Same(order.Columns["customer_id"], child.ChildColumns[0]);
             Assert.Same(customer.Columns["id"], child.ParentColumns[0]);
+            Assert.Equal(new[] { "order_id=order_id", "line_no=line_no" },
+                database.Tables["sample_line_note"].ParentRelations.Select(r => r.ChildColumns[0].ColumnName + "=" + r.ParentColumns[0].ColumnName));
         }
 
         [Fact]
@@ -124,6 +129,7 @@ namespace Cysadex.Tests
             Assert.Equal(new object[] { "VARCHAR2", 50, false, "string" }, new object[] { name.DataType, name.Length, name.AllowDBNull, name.CSDataType });
             Assert.Equal(new[] { "id" }, customer.Keys.Select(c => c.ColumnName));
             Assert.Empty(new OracleSchemaDAO().GetTableSchema("no_such_table").Columns);
+            new XmlSerializer(typeof(TableSchema)).Serialize(new StringWriter(), customer);
         }
 
         [Fact]

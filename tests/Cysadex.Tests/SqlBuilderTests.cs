@@ -41,11 +41,12 @@ namespace Cysadex.Tests
         }
 
         [Fact]
-        public void NoSelectedColumnGivesNoSelectAndNoKeyGivesNoWhere()
+        public void NoSelectedColumnGivesNoSelectAndNoKeyGivesNoUpdateOrDelete()
         {
             TableSchema table = CreateTable("name");
             Assert.Equal("SELECT name FROM dbo.orders", table.SqlBuilder.GetSelectCommandTextByPrimaryKey());
-            Assert.Equal("DELETE FROM dbo.orders", table.SqlBuilder.GetDeleteCommandText());
+            Assert.Equal(string.Empty, table.SqlBuilder.GetUpdateCommandText());
+            Assert.Equal(string.Empty, table.SqlBuilder.GetDeleteCommandText());
 
             table.Columns["name"].Selected = false;
             Assert.Equal(string.Empty, table.SqlBuilder.GetSelectCommandText());
@@ -60,7 +61,7 @@ namespace Cysadex.Tests
 
             Assert.Equal("INSERT INTO dbo.orders(code, name, ModifiedOn) VALUES(@code, @name, @ModifiedOn)", table.SqlBuilder.GetInsertCommandText());
             Assert.Equal("INSERT INTO dbo.orders(code, name, ModifiedOn) VALUES(@code, @name, @ModifiedOn); SELECT @Id = SCOPE_IDENTITY()", table.SqlBuilder.GetInsertCommandText(true));
-            Assert.Equal("SELECT @Id = SCOPE_IDENTITY()", CreateTable("id").SqlBuilder.GetInsertCommandText(true));
+            Assert.Equal(string.Empty, CreateTable("id").SqlBuilder.GetInsertCommandText(true));
         }
 
         [Fact]

@@ -65,10 +65,12 @@ namespace Cysadex.Tests
             string file = WriteTemplate("<%= KeyParamsText %>|<%= KeyParamsValueText %>|<%= TableName %>\n"
                 + "<%= GetInParameterString(Table.Columns[1]) %>\n<%= GetInParameterString(Table.Columns[2]) %>\n<%= GetFillValueString(Table.Columns[0]) %>");
 
-            string[] lines = MainForm.GenerateCode(CreateTable(), file).Split('\n');
+            TableSchema table = CreateTable();
+            table.Columns["code"].AliasColumnName = "OrderCode";
+            string[] lines = MainForm.GenerateCode(table, file).Split('\n');
 
-            Assert.Equal("int id,string code|id, code|orders", lines[0]);
-            Assert.Equal("db.AddInParameter(command, \"code\", DbType.String, orders.code);", lines[1]);
+            Assert.Equal("int id,string orderCode|id, orderCode|orders", lines[0]);
+            Assert.Equal("db.AddInParameter(command, \"OrderCode\", DbType.String, orders.OrderCode);", lines[1]);
             Assert.Equal("db.AddInParameter(command, \"note\", DbType.String, string.IsNullOrEmpty(orders.note) ? DBNull.Value : (object)orders.note);", lines[2]);
             Assert.Equal("orders.id = (int)dr[\"id\"];", lines[3]);
         }

@@ -143,9 +143,7 @@ namespace Cysadex.CodeGenerate
             }
             else
             {
-                // Non-null columns use ColumnName for the parameter name, while nullable ones use
-                // AliasColumnName.
-                text = string.Format("db.AddInParameter(command, \"{0}\", {1}, {2}.{0});", column.ColumnName, column.EnterpriseLibraryDataType, column.Table.aliasName);
+                text = string.Format("db.AddInParameter(command, \"{0}\", {1}, {2}.{0});", column.AliasColumnName, column.EnterpriseLibraryDataType, column.Table.aliasName);
             }
             return text;
         }

@@ -12,15 +12,22 @@ namespace Cysadex.CodeGenerate
         private static string _author = "jdoe";
         private static bool _generatedComment = true;
         static Constants() {
-            // AppSettingsReader throws when a key is missing, and that throw ends the remaining
-            // reads.
+            // AppSettingsReader throws when a key is missing, so each key is read on its own and a
+            // missing key keeps only its own default.
             AppSettingsReader reader = new AppSettingsReader();
             try {
-                // The keys are read in order, so if one is missing, that key and every later one
-                // keep their defaults.
                 _corporation = (string)reader.GetValue("corporation", _corporation.GetType());
+            } catch {
+            }
+            try {
                 _project = (string)reader.GetValue("project", _project.GetType());
+            } catch {
+            }
+            try {
                 _author = (string)reader.GetValue("author", _author.GetType());
+            } catch {
+            }
+            try {
                 _generatedComment = (bool)reader.GetValue("generatedComment", _generatedComment.GetType());
             } catch {
             }

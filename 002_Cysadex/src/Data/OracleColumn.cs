@@ -21,6 +21,7 @@ namespace Cysadex.Data
                     case "VARCHAR2":
                     case "NVARCHAR":
                     case "NVARCHAR2":
+                    case "CLOB":
                         strResult = "string";
                         break;
                     case "NUMBER":
@@ -55,11 +56,10 @@ namespace Cysadex.Data
                     case "BINARY_DOUBLE":
                         strResult = this.AllowDBNull ? "double?" : "double";
                         break;
-                    // RAW, BLOB and CLOB all become byte[]. Strings are reference types, so they
+                    // RAW and BLOB become byte[]. Strings and arrays are reference types, so they
                     // never get a "?".
                     case "RAW":
                     case "BLOB":
-                    case "CLOB":
                         strResult = "byte[]";
                         break;
                     default:
@@ -82,6 +82,7 @@ namespace Cysadex.Data
                     case "VARCHAR2":
                     case "NVARCHAR":
                     case "NVARCHAR2":
+                    case "CLOB":
                         strResult = "DbType.String";
                         break;
                     case "NUMBER":
@@ -114,13 +115,10 @@ namespace Cysadex.Data
                         strResult = "DbType.DateTime";
                         break;
                     case "BINARY_DOUBLE":
-                        // BINARY_DOUBLE maps to DbType.Decimal here, while CSDataType maps it to
-                        // double.
-                        strResult = "DbType.Decimal";
+                        strResult = "DbType.Double";
                         break;
                     case "RAW":
                     case "BLOB":
-                    case "CLOB":
                         strResult = "DbType.Binary";
                         break;
                     default:
@@ -148,6 +146,7 @@ namespace Cysadex.Data
                     case "VARCHAR2":
                     case "NVARCHAR":
                     case "NVARCHAR2":
+                    case "CLOB":
                         strResult = "文本";
                         break;
                     case "DATE":
@@ -155,7 +154,6 @@ namespace Cysadex.Data
                         break;
                     case "RAW":
                     case "BLOB":
-                    case "CLOB":
                         strResult = "二进制";
                         break;
                 }

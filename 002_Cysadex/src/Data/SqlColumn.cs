@@ -14,10 +14,8 @@ namespace Cysadex.Data
             get
             {
                 string strResult = string.Empty;
-                // The spellings differ between these switches. Here "tiny identity" is listed
-                // while EnterpriseLibraryDataType and DocDataType use "tinyint identity", and only
-                // some switches include "date", so the same DataType can map in one switch and
-                // fall to the default in another.
+                // Only some switches include "date", so the same DataType can map in one switch
+                // and fall to the default in another.
                 switch (this.DataType.ToLower())
                 {
                     case "bigint":
@@ -64,8 +62,7 @@ namespace Cysadex.Data
                         strResult = this.AllowDBNull ? "decimal?" : "decimal";
                         break;
                     case "real":
-                        // "single" is returned with a lower-case name.
-                        strResult = this.AllowDBNull ? "single?" : "single";
+                        strResult = this.AllowDBNull ? "float?" : "float";
                         break;
                     case "smalldatetime":
                         strResult = this.AllowDBNull ? "DateTime?" : "DateTime";
@@ -80,7 +77,7 @@ namespace Cysadex.Data
                     case "sql_variant":
                         // These strings are copied verbatim into generated code, so the exact text
                         // returned here is what appears in the output.
-                        strResult = "Sytem.Object";
+                        strResult = "System.Object";
                         break;
                     case "sysname":
                         strResult = "string";
@@ -92,15 +89,11 @@ namespace Cysadex.Data
                         strResult = "byte[]";
                         break;
                     case "tinyint":
-                    case "tiny identity":
-                        // "tinyint identity" is not among these cases, so a column with that exact
-                        // DataType gets an empty C# type.
+                    case "tinyint identity":
                         strResult = this.AllowDBNull ? "byte?" : "byte";
                         break;
-                    // Guid, unlike the other value types, never gets the "?" form, even when the
-                    // column allows nulls.
                     case "uniqueidentifier":
-                        strResult = "System.Guid";
+                        strResult = this.AllowDBNull ? "System.Guid?" : "System.Guid";
                         break;
                     case "varbinary":
                         strResult = "byte[]";
@@ -132,7 +125,7 @@ namespace Cysadex.Data
                     case "smallint":
                     case "smallint identity":
                     case "tinyint":
-                    case "tiny identity":
+                    case "tinyint identity":
                         strResult = "int";
                         break;
                     case "binary":
@@ -170,7 +163,7 @@ namespace Cysadex.Data
                         strResult = "byte[]";
                         break;
                     case "sql_variant":
-                        strResult = "Sytem.Object";
+                        strResult = "System.Object";
                         break;
                     case "timestamp":
                         strResult = "byte[]";
@@ -244,7 +237,7 @@ namespace Cysadex.Data
                         strResult = "decimal";
                         break;
                     case "real":
-                        strResult = "single";
+                        strResult = "float";
                         break;
                     case "smallint":
                     case "smallint identity":
@@ -254,10 +247,10 @@ namespace Cysadex.Data
                         strResult = "decimal";
                         break;
                     case "sql_variant":
-                        strResult = "Sytem.Object";
+                        strResult = "System.Object";
                         break;
                     case "tinyint":
-                    case "tiny identity":
+                    case "tinyint identity":
                         strResult = "byte";
                         break;
                     case "binary":
@@ -278,8 +271,7 @@ namespace Cysadex.Data
             get
             {
                 string strResult = string.Empty;
-                // Types not listed, including "bigint identity" variants spelled differently or
-                // "tiny identity", yield an empty string, so the generated parameter would have no
+                // Types not listed yield an empty string, so the generated parameter would have no
                 // DbType.
                 switch (this.DataType.ToLower())
                 {
@@ -307,8 +299,7 @@ namespace Cysadex.Data
                         strResult = "DbType.Decimal";
                         break;
                     case "float":
-                        // float maps to DbType.Single here, while CSDataType maps it to double.
-                        strResult = "DbType.Single";
+                        strResult = "DbType.Double";
                         break;
                     case "image":
                         strResult = "DbType.Binary";
@@ -334,8 +325,7 @@ namespace Cysadex.Data
                         strResult = "DbType.String";
                         break;
                     case "real":
-                        // This value has the SqlDbType prefix, while the others use DbType.
-                        strResult = "SqlDbType.Single";
+                        strResult = "DbType.Single";
                         break;
                     case "smalldatetime":
                         strResult = "DbType.DateTime";
@@ -345,8 +335,7 @@ namespace Cysadex.Data
                         strResult = "DbType.Int16";
                         break;
                     case "smallmoney":
-                        // smallmoney maps to DbType.Double here, while the C# type is decimal.
-                        strResult = "DbType.Double";
+                        strResult = "DbType.Currency";
                         break;
                     case "sql_variant":
                         strResult = "DbType.String";

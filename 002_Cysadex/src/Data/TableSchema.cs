@@ -206,12 +206,12 @@ namespace Cysadex.Data
         }
 
         /// <summary>
-        /// Both XmlArrayItem types let XmlSerializer round-trip base and SQL Server columns.
-        /// OracleColumn is not listed, and XmlSerializer rejects derived types it is not told
-        /// about.
+        /// The XmlArrayItem types let XmlSerializer round-trip base, SQL Server and Oracle columns;
+        /// XmlSerializer rejects derived types it is not told about.
         /// </summary>
         [XmlArrayItem(Type = typeof(ColumnSchema))]
         [XmlArrayItem(Type = typeof(SqlColumn))]
+        [XmlArrayItem(Type = typeof(OracleColumn))]
         [Browsable(false)]
         public ColumnSchemaCollection Columns
         {

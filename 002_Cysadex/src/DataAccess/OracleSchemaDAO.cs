@@ -74,8 +74,8 @@ namespace Cysadex.DataAccess
             FillColumns(databaseSchema);
             FillPKeys(databaseSchema);
 
-            //FK
-            sql = "select col.table_name,col.column_name,colRef.table_name as refrence_table_name,colRef.column_name as refrence_column_name from user_constraints tab,user_constraints tabRef, user_cons_columns col,user_cons_columns colRef  where tab.constraint_type='R' and tab.r_constraint_name = tabRef.constraint_name  and tab.constraint_name = col.constraint_name and tabRef.constraint_name = colRef.constraint_name";
+            //FK: each child column is paired with the parent column at the same position
+            sql = "select col.table_name,col.column_name,colRef.table_name as refrence_table_name,colRef.column_name as refrence_column_name from user_constraints tab,user_constraints tabRef, user_cons_columns col,user_cons_columns colRef  where tab.constraint_type='R' and tab.r_constraint_name = tabRef.constraint_name  and tab.constraint_name = col.constraint_name and tabRef.constraint_name = colRef.constraint_name and col.position = colRef.position";
             cmd = database.GetSqlStringCommand(sql);
             dr = database.ExecuteReader(cmd);
             try
@@ -153,7 +153,7 @@ namespace Cysadex.DataAccess
             string sql = "SELECT tc.column_id, tc.column_name, tc.data_type, tc.data_length, tc.data_precision, tc.data_scale, tc.nullable, cc.comments FROM user_tab_columns tc, user_col_comments cc where tc.TABLE_NAME = cc.table_name and tc.COLUMN_NAME = cc.column_name AND tc.table_name = :tableName  ORDER BY tc.column_id ASC";
             Database database = DatabaseFactory.CreateDatabase();
             DbCommand cmd = database.GetSqlStringCommand(sql);
-            database.AddInParameter(cmd, "tableName", DbType.String, tableName);
+            database.AddInParameter(cmd, "tableName", DbType.String, tableSchema.TableName);
             IDataReader dr = database.ExecuteReader(cmd);
             try
             {
@@ -190,7 +190,7 @@ namespace Cysadex.DataAccess
             //PK
             sql = "select col.column_name, position from user_constraints c,user_cons_columns col  where c.constraint_name=col.constraint_name and c.constraint_type='P' and c.table_name=:tableName order by position asc";
             cmd = database.GetSqlStringCommand(sql);
-            database.AddInParameter(cmd, "tableName", DbType.String, tableName);
+            database.AddInParameter(cmd, "tableName", DbType.String, tableSchema.TableName);
             dr = database.ExecuteReader(cmd);
             try
             {

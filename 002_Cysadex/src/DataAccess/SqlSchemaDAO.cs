@@ -58,10 +58,11 @@ namespace Cysadex.DataAccess
 				while (dr.Read())
 				{
 					TableSchema tableSchema = new TableSchema(dr["TABLE_NAME"].ToString().Trim());
+					tableSchema.SchemaName = dr["TABLE_OWNER"].ToString().Trim();
 					databaseSchema.Tables.Add(tableSchema);
-                    // Names are stored without their schema, so tables with the same name in
-                    // different schemas would collide here and throw.
-                    tablesDictionary.Add(tableSchema.TableName, tableSchema);
+                    // Names are stored with their schema, as "schema.table", so tables with the
+                    // same name in different schemas stay apart.
+                    tablesDictionary.Add(tableSchema.SchemaName + "." + tableSchema.TableName, tableSchema);
 				}
 			}
 
@@ -87,7 +88,7 @@ namespace Cysadex.DataAccess
             Dictionary<string, TableSchema> tables = new Dictionary<string, TableSchema>();
             foreach (TableSchema ts in database.Tables)
             {
-                tables.Add(ts.TableName, ts);
+                tables.Add(ts.SchemaName + "." + ts.TableName, ts);
             }
 
 
@@ -101,7 +102,7 @@ namespace Cysadex.DataAccess
 			{
 				while (dr.Read())
 				{
-                    string tableName = dr["TABLE_NAME"].ToString().Trim();
+                    string tableName = dr["TABLE_OWNER"].ToString().Trim() + "." + dr["TABLE_NAME"].ToString().Trim();
                     if(!tables.ContainsKey(tableName))
                         continue;
                     TableSchema table = tables[tableName];
@@ -134,12 +135,11 @@ namespace Cysadex.DataAccess
             Dictionary<string, TableSchema> tables = new Dictionary<string, TableSchema>();
             foreach (TableSchema ts in database.Tables)
             {
-                tables.Add(ts.TableName, ts);
+                tables.Add(ts.SchemaName + "." + ts.TableName, ts);
             }
 
-            // Table-level properties under the dbo schema only. Every property name is accepted,
-            // not just description properties, so whichever row comes last wins.
-            string sql = "SELECT objtype, objname, name, value FROM ::fn_listextendedproperty (NULL, 'user', 'dbo', 'table', default, default, default)";
+            // Table-level descriptions (MS_Description) under the dbo schema only.
+            string sql = "SELECT objtype, objname, name, value FROM ::fn_listextendedproperty ('MS_Description', 'user', 'dbo', 'table', default, default, default)";
             Database db = DatabaseFactory.CreateDatabase();
             DbCommand cmd = db.GetSqlStringCommand(sql);
             IDataReader dr = db.ExecuteReader(cmd);
@@ -147,7 +147,7 @@ namespace Cysadex.DataAccess
             {
                  while (dr.Read())
                 {
-                    string tableName = dr["objname"].ToString().Trim();
+                    string tableName = "dbo." + dr["objname"].ToString().Trim();
                     if(!tables.ContainsKey(tableName))
                         continue;
                     TableSchema table = tables[tableName];
@@ -173,8 +173,9 @@ namespace Cysadex.DataAccess
             }
 
             // This joins on minor_id equal to column_id, so only column-level properties match.
-            // Table-level properties (minor_id 0) never join here because column ids start at 1.
-            sql = "SELECT o.name as TableName, c.name as ColumnName,  e.value as Comment FROM sys.objects o, sys.extended_properties e, sys.columns c WHERE o.object_id = e.major_id and o.object_id = c.object_id and c.column_id = e.minor_id";
+            // Table-level properties (minor_id 0) never join here because column ids start at 1;
+            // class 1 and the name keep only the columns' descriptions.
+            sql = "SELECT schema_name(o.schema_id) + '.' + o.name as TableName, c.name as ColumnName,  e.value as Comment FROM sys.objects o, sys.extended_properties e, sys.columns c WHERE o.object_id = e.major_id and o.object_id = c.object_id and c.column_id = e.minor_id and e.class = 1 and e.name = 'MS_Description'";
             cmd = db.GetSqlStringCommand(sql);
             dr = db.ExecuteReader(cmd);
             try
@@ -220,6 +221,7 @@ namespace Cysadex.DataAccess
             Database db = DatabaseFactory.CreateDatabase();
             DbCommand cmd = db.GetStoredProcCommand("sp_pkeys");
             db.AddInParameter(cmd, "table_name", DbType.String, table.TableName);
+            db.AddInParameter(cmd, "table_owner", DbType.String, table.SchemaName);
 
             using (IDataReader dr = db.ExecuteReader(cmd))
             {

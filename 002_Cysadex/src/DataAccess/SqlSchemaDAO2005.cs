@@ -48,8 +48,8 @@ namespace Cysadex.DataAccess
             Dictionary<string, TableSchema> dictionary = new Dictionary<string, TableSchema>();
             DatabaseSchema database = new DatabaseSchema(databaseName);
             // The left join keeps tables without a description; minor_id = 0 and class = 1 select
-            // the description of the table itself, not of a column.
-            string commandText = "SELECT st.*, ep.value as comment FROM INFORMATION_SCHEMA.TABLES st left join sys.extended_properties ep ON (object_id('[' + st.TABLE_CATALOG  + '].[' + st.TABLE_SCHEMA + '].[' + st.TABLE_NAME + ']') = ep.major_id) AND (ep.minor_id = 0) AND (ep.class = 1) WHERE TABLE_TYPE = 'BASE TABLE' ORDER BY TABLE_SCHEMA, TABLE_NAME";
+            // the description (MS_Description) of the table itself, not of a column.
+            string commandText = "SELECT st.*, ep.value as comment FROM INFORMATION_SCHEMA.TABLES st left join sys.extended_properties ep ON (object_id('[' + st.TABLE_CATALOG  + '].[' + st.TABLE_SCHEMA + '].[' + st.TABLE_NAME + ']') = ep.major_id) AND (ep.minor_id = 0) AND (ep.class = 1) AND (ep.name = 'MS_Description') WHERE TABLE_TYPE = 'BASE TABLE' ORDER BY TABLE_SCHEMA, TABLE_NAME";
             DatabaseProviderFactory factory = new DatabaseProviderFactory();
             Database database2 = factory.CreateDefault();
             DbCommand sqlStringCommand = database2.GetSqlStringCommand(commandText);
@@ -147,8 +147,9 @@ namespace Cysadex.DataAccess
             }
 
             // Unfiltered, so columns of all objects are read and matched to the dictionary in
-            // memory, in ordinal order.
-            sql = "select c.*, sc.is_identity, ep.value as comment from INFORMATION_SCHEMA.COLUMNS c inner join sys.columns sc ON (sc.object_id = object_id(c.TABLE_SCHEMA + '.' +c.TABLE_NAME) AND (sc.name = c.COLUMN_NAME)) left join sys.extended_properties ep ON (sc.object_id = ep.major_id) AND (sc.column_id = ep.minor_id) AND (ep.class = 1) ORDER BY c.ORDINAL_POSITION ASC";
+            // memory, in ordinal order. Names are bracketed for object_id, and only the
+            // description property joins, so each column comes once.
+            sql = "select c.*, sc.is_identity, ep.value as comment from INFORMATION_SCHEMA.COLUMNS c inner join sys.columns sc ON (sc.object_id = object_id('[' + c.TABLE_SCHEMA + '].[' + c.TABLE_NAME + ']') AND (sc.name = c.COLUMN_NAME)) left join sys.extended_properties ep ON (sc.object_id = ep.major_id) AND (sc.column_id = ep.minor_id) AND (ep.class = 1) AND (ep.name = 'MS_Description') ORDER BY c.ORDINAL_POSITION ASC";
             var cmd = database2.GetSqlStringCommand(sql);
             var reader = database2.ExecuteReader(cmd);
             try

@@ -22,8 +22,8 @@ namespace Cysadex.Query
             // SCOPE_IDENTITY assignment is therefore never added here.
             string insertString = base.GetInsertCommandText();
 
-            //添加自动编号或自动增长的标识SQL语句
-            if (Table.IdentityColumn != null)
+            //添加自动编号或自动增长的标识SQL语句(没有插入语句时不添加)
+            if (Table.IdentityColumn != null && !string.IsNullOrEmpty(insertString))
             {
                 insertString += "; ";
 
@@ -38,10 +38,13 @@ namespace Cysadex.Query
         {
             string updateString = base.GetUpdateCommandText();
 
-            // The separator is always appended, followed by a select by primary key that returns
-            // the updated row.
-            updateString += "; ";
-            updateString += base.GetSelectCommandTextByPrimaryKey();
+            // When there is an update, the separator is appended, followed by a select by primary
+            // key that returns the updated row.
+            if (!string.IsNullOrEmpty(updateString))
+            {
+                updateString += "; ";
+                updateString += base.GetSelectCommandTextByPrimaryKey();
+            }
 
             return updateString;
         }

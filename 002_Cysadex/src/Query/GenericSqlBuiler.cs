@@ -216,21 +216,13 @@ namespace Cysadex.Query
             }
 
             // The output parameter is named after the identity column's AliasName, not its
-            // ColumnName. The caller must declare @AliasName to receive SCOPE_IDENTITY().
+            // ColumnName. The caller must declare @AliasName to receive SCOPE_IDENTITY(). When no
+            // column is insertable there is no INSERT, and so no identity to read back.
             if (finishIdentity)
             {
-                if (_table.IdentityColumn != null)
+                if (_table.IdentityColumn != null && !string.IsNullOrEmpty(insertString))
                 {
-                    if (string.IsNullOrEmpty(insertString))
-                    {
-                        // When no column is insertable, the result is only the identity assignment
-                        // and contains no INSERT.
-                        insertString = "SELECT @" + _table.IdentityColumn.AliasName + " = SCOPE_IDENTITY()";
-                    }
-                    else
-                    {
-                        insertString = insertString + "; SELECT @" + _table.IdentityColumn.AliasName + " = SCOPE_IDENTITY()";
-                    }
+                    insertString = insertString + "; SELECT @" + _table.IdentityColumn.AliasName + " = SCOPE_IDENTITY()";
                 }
             }
 
@@ -326,12 +318,17 @@ namespace Cysadex.Query
                     }
                     strSql.AppendFormat("{0} = @{0}", Table.Keys[Table.Keys.Count - 1].ColumnName);
                 }
+                else
+                {
+                    //没有主键时不生成语句,以免更新全表
+                    return string.Empty;
+                }
 
                 return strSql.ToString();
             }
 
             // An empty string is returned when no non-key column is flagged Updated, even if the
-            // table has keys.
+            // table has keys, and when the table has no keys.
             return string.Empty;
         }
 
@@ -353,8 +350,8 @@ namespace Cysadex.Query
 
             //生成SQL语句
             StringBuilder strSql = new StringBuilder();
-            // Unlike the other generators, this one does not depend on column flags. It always
-            // returns a statement.
+            // Unlike the other generators, this one does not depend on column flags. It returns a
+            // statement whenever the table has keys.
             strSql.Append("DELETE FROM ").Append(this.Table.SchemaName).Append(".").Append(this.Table.TableName);
 
             //添加条件
@@ -368,6 +365,11 @@ namespace Cysadex.Query
                     strSql.AppendFormat("{0} = @{0} AND ", Table.Keys[i].ColumnName);
                 }
                 strSql.AppendFormat("{0} = @{0}", Table.Keys[Table.Keys.Count - 1].ColumnName);
+            }
+            else
+            {
+                //没有主键时不生成语句,以免删除全表
+                return string.Empty;
             }
 
             return strSql.ToString();
