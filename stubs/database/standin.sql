@@ -1,5 +1,5 @@
 -- Stand-in: PostgreSQL standing in for the SQL Server catalog and the Oracle dictionary that the
--- schema readers in 002_Cysadex/src/DataAccess query. It holds what their given SQL reads and no
+-- schema readers in Cysadex/src/DataAccess query. It holds what their given SQL reads and no
 -- more; the user's own tables stay in the schema public. Loaded once by start.sh.
 
 -- SQL Server: INFORMATION_SCHEMA over the user's own tables and views, with SQL Server type names.

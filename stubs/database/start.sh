@@ -1,11 +1,11 @@
 #!/usr/bin/env bash
 # Starts the database stand-in: PostgreSQL on 127.0.0.1 standing in for SQL Server and Oracle
 # (standin.sql). The port and the database name are read from the connection string in
-# 001_CysadexWinUI/App.config, the one place they are set. As root it runs the server as the
+# CysadexWinUI/App.config, the one place they are set. As root it runs the server as the
 # postgres user. Running it twice is harmless.
 set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
-config="$here/../../001_CysadexWinUI/App.config"
+config="$here/../../CysadexWinUI/App.config"
 port=$(grep -o 'Port=[0-9]\+' "$config" | head -n 1 | cut -d= -f2)
 db=$(grep -o 'Database=[A-Za-z0-9_]\+' "$config" | head -n 1 | cut -d= -f2)
 bin=$(ls -d /usr/lib/postgresql/*/bin | sort -V | tail -n 1)
