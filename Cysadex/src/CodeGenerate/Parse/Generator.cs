@@ -11,9 +11,9 @@ namespace Cysadex.CodeGenerate.Parse
     {
         private Node _template;
         private StringWriter _out;
-        private Generator(StringWriter out1)
+        private Generator(StringWriter writer)
         {
-            _out = out1;
+            _out = writer;
         }
         /// <summary>
         /// Escapes only quotes, backslashes, CR and LF; tabs and other control characters pass
@@ -79,7 +79,7 @@ namespace Cysadex.CodeGenerate.Parse
                     sb.Append(ch);
                     break;
             }
-            sb.Append('\''); ;
+            sb.Append('\'');
             return sb.ToString();
         }
         /// <summary>
@@ -87,11 +87,10 @@ namespace Cysadex.CodeGenerate.Parse
         /// </summary>
         public static void Generate(Node template, StringWriter writer)
         {
-            Generator myGenerator = new Generator(writer);
+            Generator generator = new Generator(writer);
 
-            myGenerator._template = template;
-            myGenerator._out = writer;
-            myGenerator.Generate();
+            generator._template = template;
+            generator.Generate();
         }
         private void Generate()
         {

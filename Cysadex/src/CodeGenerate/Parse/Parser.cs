@@ -24,7 +24,7 @@ namespace Cysadex.CodeGenerate.Parse
             // Matches has already consumed the opening tag, so the text starts right after it.
             _start = new Mark(_reader.Current);
             // The closing tag is consumed as well, but it is left out of the captured text.
-            Mark stop = _reader.SkipUtil("--%>");
+            Mark stop = _reader.SkipUntil("--%>");
             if (stop == null)
             {
                 throw new Exception("&lt;%--");
@@ -35,7 +35,7 @@ namespace Cysadex.CodeGenerate.Parse
         {
             // <%@ <%@	
             _start = new Mark(_reader.Current);
-            Mark stop = _reader.SkipUtil("%>");
+            Mark stop = _reader.SkipUntil("%>");
             if (stop == null)
             {
                 throw new Exception("&lt;@");
@@ -46,7 +46,7 @@ namespace Cysadex.CodeGenerate.Parse
         private void ParseDeclaration(Node parent)
         {// <%! %> should parse end.
             _start = new Mark(_reader.Current);
-            Mark stop = _reader.SkipUtil("%>");
+            Mark stop = _reader.SkipUntil("%>");
             if (stop == null)
             {
                 throw new Exception("&lt;%");
@@ -56,7 +56,7 @@ namespace Cysadex.CodeGenerate.Parse
         private void ParseExpression(Node parent)
         {// <%= %> should parse end.
             _start = new Mark(_reader.Current);
-            Mark stop = _reader.SkipUtil("%>");
+            Mark stop = _reader.SkipUntil("%>");
             if (stop == null)
             {
                 throw new Exception("&lt;%");
@@ -70,7 +70,7 @@ namespace Cysadex.CodeGenerate.Parse
         private void ParseScriptlet(Node parent)
         {
             _start = new Mark(_reader.Current);
-            Mark stop = _reader.SkipUtil("%>");
+            Mark stop = _reader.SkipUntil("%>");
             if (stop == null)
             {
                 throw new Exception("&lt;%");
@@ -84,7 +84,7 @@ namespace Cysadex.CodeGenerate.Parse
         private void ParseScript(Node parent)
         {
             _start = new Mark(_reader.Current);
-            Mark stop = _reader.SkipUtil("</script>");
+            Mark stop = _reader.SkipUntil("</script>");
             if (stop == null)
             {
                 throw new Exception("script");

@@ -1,8 +1,8 @@
 namespace Cysadex.CodeGenerate.Parse
 {
-    /**
- * Drives the parsing of a page.
- */
+    /// <summary>
+    /// Drives the parsing of a page.
+    /// </summary>
     public class ParserController
     {
         private TemplateReader _reader;

@@ -144,7 +144,7 @@ namespace Cysadex.CodeGenerate.Parse
         /// Returns the position just before str and leaves the reader after it, or returns null
         /// when str is never found.
         /// </summary>
-        public Mark SkipUtil(string str)
+        public Mark SkipUntil(string str)
         {
             Mark ret = null;
             int strlen = str.Length;

@@ -50,23 +50,21 @@ namespace Cysadex.CodeGenerate.Parse
     public class GenerateVisitor : Visitor
     {
         System.IO.StringWriter _out;
-        public GenerateVisitor(System.IO.StringWriter out1)
+        public GenerateVisitor(System.IO.StringWriter writer)
         {
-            _out = out1;
+            _out = writer;
         }
         public override void Visit(Expression expression)
         {
             string text = expression.Text;
-            int n = text.Length;
-            if (n == 0) return;
+            if (text.Length == 0) return;
             // The expression is inserted as raw code, so it has to be a valid C# expression.
             _out.WriteLine("        Response.Output.Write(" + text + ");");
         }
         public override void Visit(Scriptlet script)
         {
             string text = script.Text;
-            int n = text.Length;
-            if (n == 0) return;
+            if (text.Length == 0) return;
             // The scriptlet code goes in exactly as written, so the template author is responsible
             // for valid syntax.
             _out.Write(text);
@@ -74,15 +72,13 @@ namespace Cysadex.CodeGenerate.Parse
         public override void Visit(Script script)
         {
             string text = script.Text;
-            int n = text.Length;
-            if (n == 0) return;
+            if (text.Length == 0) return;
             _out.Write(text);
         }
         public override void Visit(Declaration declaration)
         {
             string text = declaration.Text;
-            int n = text.Length;
-            if (n == 0) return;
+            if (text.Length == 0) return;
             _out.Write(text);
         }
         /// <summary>
