@@ -86,26 +86,26 @@ namespace Cysadex.DataAccess
                     // Rows naming tables that were not listed above, such as tables without a
                     // comment row, are skipped rather than failing.
                     if (!tablesDictionary.ContainsKey(tableName))
-                        continue; ;
+                        continue;
                     TableSchema childTable = tablesDictionary[tableName];
                     string columnName = dr["column_name"].ToString().Trim();
                     // The Columns indexer is expected to return null for an unknown name, which
                     // the checks below rely on.
-                    ColumnSchema col1 = childTable.Columns[columnName];
-                    if(col1 == null)
+                    ColumnSchema childColumn = childTable.Columns[columnName];
+                    if(childColumn == null)
                         continue;
                     string referenceTableName = dr["refrence_table_name"].ToString().Trim();
                     if (!tablesDictionary.ContainsKey(referenceTableName))
-                        continue; ;
+                        continue;
                     TableSchema parentTable = tablesDictionary[referenceTableName];
-                    string refrenceColumnName = dr["refrence_column_name"].ToString().Trim();
-                    ColumnSchema col2 = parentTable.Columns[refrenceColumnName];
-                    if (col2 == null)
+                    string referenceColumnName = dr["refrence_column_name"].ToString().Trim();
+                    ColumnSchema parentColumn = parentTable.Columns[referenceColumnName];
+                    if (parentColumn == null)
                         continue;
                     // The key is "child2parent", for example "ORDERS2CUSTOMERS". Two foreign keys
                     // between the same pair of tables share that key.
                     string key = childTable.TableName + "2" + parentTable.TableName; //fkTableName2pkTableName
-                    TableRelation relation = new TableRelation(key, col2, col1);
+                    TableRelation relation = new TableRelation(key, parentColumn, childColumn);
                     childTable.ParentRelations.Add(relation);
 
                 }
@@ -123,8 +123,8 @@ namespace Cysadex.DataAccess
             {
                 foreach (TableRelation relation in table.ParentRelations)
                 {
-                    TableRelation relation1 = new TableRelation(relation.ParentColumns[0], relation.ChildColumns[0]);
-                    relation.ParentTable.ChildRelations.Add(relation1);
+                    TableRelation childRelation = new TableRelation(relation.ParentColumns[0], relation.ChildColumns[0]);
+                    relation.ParentTable.ChildRelations.Add(childRelation);
                 }
             }
 

@@ -51,9 +51,9 @@ namespace Cysadex.DataAccess
             // the description (MS_Description) of the table itself, not of a column.
             string commandText = "SELECT st.*, ep.value as comment FROM INFORMATION_SCHEMA.TABLES st left join sys.extended_properties ep ON (object_id('[' + st.TABLE_CATALOG  + '].[' + st.TABLE_SCHEMA + '].[' + st.TABLE_NAME + ']') = ep.major_id) AND (ep.minor_id = 0) AND (ep.class = 1) AND (ep.name = 'MS_Description') WHERE TABLE_TYPE = 'BASE TABLE' ORDER BY TABLE_SCHEMA, TABLE_NAME";
             DatabaseProviderFactory factory = new DatabaseProviderFactory();
-            Database database2 = factory.CreateDefault();
-            DbCommand sqlStringCommand = database2.GetSqlStringCommand(commandText);
-            using (IDataReader reader = database2.ExecuteReader(sqlStringCommand))
+            Database db = factory.CreateDefault();
+            DbCommand sqlStringCommand = db.GetSqlStringCommand(commandText);
+            using (IDataReader reader = db.ExecuteReader(sqlStringCommand))
             {
                 while (reader.Read())
                 {
@@ -87,10 +87,10 @@ namespace Cysadex.DataAccess
             FillColumns(database, dictionary);
 
             //将主键列设为此表的一个键
-            foreach (TableSchema schema2 in database.Tables)
+            foreach (TableSchema table in database.Tables)
             {
                 // One sp_pkeys call per table.
-                FillPKeys(schema2);
+                FillPKeys(table);
             }
 
             // Views come last and receive columns only; they get no keys.
@@ -131,9 +131,9 @@ namespace Cysadex.DataAccess
             string sql = "SELECT name, length FROM sys.systypes";
             var systemTypesLength = new Hashtable();
             var factory = new DatabaseProviderFactory();
-            var database2 = factory.CreateDefault();
-            var cmdTypes = database2.GetSqlStringCommand(sql);
-            var typeReader = database2.ExecuteReader(cmdTypes);
+            var db = factory.CreateDefault();
+            var cmdTypes = db.GetSqlStringCommand(sql);
+            var typeReader = db.ExecuteReader(cmdTypes);
             try
             {
                 while (typeReader.Read())
@@ -150,8 +150,8 @@ namespace Cysadex.DataAccess
             // memory, in ordinal order. Names are bracketed for object_id, and only the
             // description property joins, so each column comes once.
             sql = "select c.*, sc.is_identity, ep.value as comment from INFORMATION_SCHEMA.COLUMNS c inner join sys.columns sc ON (sc.object_id = object_id('[' + c.TABLE_SCHEMA + '].[' + c.TABLE_NAME + ']') AND (sc.name = c.COLUMN_NAME)) left join sys.extended_properties ep ON (sc.object_id = ep.major_id) AND (sc.column_id = ep.minor_id) AND (ep.class = 1) AND (ep.name = 'MS_Description') ORDER BY c.ORDINAL_POSITION ASC";
-            var cmd = database2.GetSqlStringCommand(sql);
-            var reader = database2.ExecuteReader(cmd);
+            var cmd = db.GetSqlStringCommand(sql);
+            var reader = db.ExecuteReader(cmd);
             try
             {
                 while (reader.Read())
@@ -258,7 +258,7 @@ namespace Cysadex.DataAccess
         public void SetTableChildRelations(TableSchema tableSchema)
         {
             var database = DatabaseFactory.CreateDatabase();
-            DbCommand command = database.GetStoredProcCommand(string.Format("sp_fkeys"));
+            DbCommand command = database.GetStoredProcCommand("sp_fkeys");
             database.AddInParameter(command, "pktable_owner", DbType.String, tableSchema.SchemaName);
             database.AddInParameter(command, "pktable_name", DbType.String, tableSchema.TableName);
             tableSchema.ChildRelations.Clear();

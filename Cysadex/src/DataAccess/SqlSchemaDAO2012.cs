@@ -56,9 +56,9 @@ namespace Cysadex.DataAccess
             // the description (MS_Description) of the object itself rather than of a column.
             string commandText = "SELECT st.*, ep.value as comment FROM INFORMATION_SCHEMA.TABLES st left join sys.extended_properties ep ON (object_id('[' + st.TABLE_CATALOG  + '].[' + st.TABLE_SCHEMA + '].[' + st.TABLE_NAME + ']') = ep.major_id) AND (ep.minor_id = 0) AND (ep.class = 1) AND (ep.name = 'MS_Description') WHERE TABLE_TYPE = 'BASE TABLE' ORDER BY TABLE_SCHEMA, TABLE_NAME";
             DatabaseProviderFactory factory = new DatabaseProviderFactory();
-            Database database2 = factory.CreateDefault();
-            DbCommand sqlStringCommand = database2.GetSqlStringCommand(commandText);
-            using (IDataReader reader = database2.ExecuteReader(sqlStringCommand))
+            Database db = factory.CreateDefault();
+            DbCommand sqlStringCommand = db.GetSqlStringCommand(commandText);
+            using (IDataReader reader = db.ExecuteReader(sqlStringCommand))
             {
                 while (reader.Read())
                 {
@@ -162,7 +162,6 @@ namespace Cysadex.DataAccess
             {
                 while (reader.Read())
                 {
-                    string key = reader["TABLE_SCHEMA"].ToString().Trim() + "." + reader["TABLE_NAME"].ToString().Trim();
                     if (tableSchema != null)
                     {
                         ColumnSchema column = new SqlColumn();
@@ -242,9 +241,9 @@ namespace Cysadex.DataAccess
             string sql = "SELECT name, length FROM sys.systypes";
             var systemTypesLength = new Hashtable();
             var factory = new DatabaseProviderFactory();
-            var database2 = factory.CreateDefault();
-            var cmdTypes = database2.GetSqlStringCommand(sql);
-            var typeReader = database2.ExecuteReader(cmdTypes);
+            var db = factory.CreateDefault();
+            var cmdTypes = db.GetSqlStringCommand(sql);
+            var typeReader = db.ExecuteReader(cmdTypes);
             try
             {
                 while (typeReader.Read())
@@ -260,8 +259,8 @@ namespace Cysadex.DataAccess
             // Unfiltered, so columns of every table and view in the database are read and matched
             // to the dictionary in memory.
             sql = "select c.*, sc.is_identity, ep.value as comment from INFORMATION_SCHEMA.COLUMNS c inner join sys.columns sc ON (sc.object_id = object_id('[' + c.TABLE_SCHEMA + '].[' + c.TABLE_NAME + ']') AND (sc.name = c.COLUMN_NAME)) left join sys.extended_properties ep ON (sc.object_id = ep.major_id) AND (sc.column_id = ep.minor_id) AND (ep.class = 1) AND (ep.name = 'MS_Description') ORDER BY c.ORDINAL_POSITION ASC";
-            var cmd = database2.GetSqlStringCommand(sql);
-            var reader = database2.ExecuteReader(cmd);
+            var cmd = db.GetSqlStringCommand(sql);
+            var reader = db.ExecuteReader(cmd);
             try
             {
                 while (reader.Read())
@@ -293,7 +292,7 @@ namespace Cysadex.DataAccess
                         string comment = reader["Comment"] == DBNull.Value ? string.Empty : (string)reader["comment"];
                         if (! string.IsNullOrEmpty (comment))
                         {
-                            string[] comments = comment.ToString().Split(new string[] { "--" }, 2, StringSplitOptions.RemoveEmptyEntries);
+                            string[] comments = comment.Split(new string[] { "--" }, 2, StringSplitOptions.RemoveEmptyEntries);
                             if (comments.Length > 0) column.Text = comments[0];
                             if (comments.Length > 1) column.Comment = comments[1];
                         }
@@ -368,7 +367,7 @@ namespace Cysadex.DataAccess
         public void SetTableChildRelations(TableSchema tableSchema)
         {
             var database = DatabaseFactory.CreateDatabase();
-            DbCommand command = database.GetStoredProcCommand(string.Format("sp_fkeys"));
+            DbCommand command = database.GetStoredProcCommand("sp_fkeys");
             database.AddInParameter(command, "pktable_owner", DbType.String, tableSchema.SchemaName);
             database.AddInParameter(command, "pktable_name", DbType.String, tableSchema.TableName);
             // Cleared first, so a repeat call replaces rather than appends.

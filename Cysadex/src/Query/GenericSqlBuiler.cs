@@ -142,7 +142,7 @@ namespace Cysadex.Query
                 }
 
                 strSql.AppendFormat("{0}", columnsList[columnsList.Count - 1].ColumnName);
-                strSql.Append(" FROM ").Append(this.Table.SchemaName).Append(".").Append(this.Table.FromTableOrView); ;
+                strSql.Append(" FROM ").Append(this.Table.SchemaName).Append(".").Append(this.Table.FromTableOrView);
                 return strSql.ToString();
             }
 
