@@ -13,16 +13,16 @@ namespace Cysadex.WinUI
 	{
 		private WordHelper()
 		{
-			backgroundWorker1 = new BackgroundWorker();
-			backgroundWorker1.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundWorker1_RunWorkerCompleted);
+			backgroundWorker = new BackgroundWorker();
+			backgroundWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(backgroundWorker_RunWorkerCompleted);
 		}
 
-		BackgroundWorker backgroundWorker1;
+		BackgroundWorker backgroundWorker;
 
 		/// <summary>
 		/// 后台生成文档出错时提示用户。
 		/// </summary>
-		void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
+		void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 		{
 			if(e.Error != null)
 			{
@@ -48,8 +48,8 @@ namespace Cysadex.WinUI
 		{
 			if(database == null) return;
 			WordHelper helper = new WordHelper();
-			helper.backgroundWorker1.DoWork += new DoWorkEventHandler(helper.GenerateTableListDoc_DoWork);
-			helper.backgroundWorker1.RunWorkerAsync(database);
+			helper.backgroundWorker.DoWork += new DoWorkEventHandler(helper.GenerateTableListDoc_DoWork);
+			helper.backgroundWorker.RunWorkerAsync(database);
 
 		}
 		/// <summary>
@@ -101,11 +101,11 @@ namespace Cysadex.WinUI
 			table.Columns[3].PreferredWidth= 180;
 
 			int n = 0;
-			foreach(TableSchema table1 in database.Tables)
+			foreach(TableSchema tableSchema in database.Tables)
 			{
 				// Tables whose names start with "QUEST_" are left out. n only counts the rows
 				// actually written, so the numbers stay consecutive with no gaps.
-				if(table1.TableName.StartsWith("QUEST_")) continue;
+				if(tableSchema.TableName.StartsWith("QUEST_")) continue;
 				Microsoft.Office.Interop.Word.Row row = table.Rows.Add(ref missing);
 				row.Alignment = WdRowAlignment.wdAlignRowLeft;
 				row.Range.Bold = 0;
@@ -114,10 +114,10 @@ namespace Cysadex.WinUI
 				row.Cells[1].Range.Text = n.ToString();
 				row.Cells[1].Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphCenter;
 
-				row.Cells[2].Range.Text = table1.TableName;
+				row.Cells[2].Range.Text = tableSchema.TableName;
 				row.Cells[2].Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphLeft;
 
-				row.Cells[3].Range.Text = table1.Text;
+				row.Cells[3].Range.Text = tableSchema.Text;
 				row.Cells[3].Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphLeft;
 			}
 
@@ -134,8 +134,8 @@ namespace Cysadex.WinUI
 		{
 			if(database == null) return;
 			WordHelper helper = new WordHelper();
-			helper.backgroundWorker1.DoWork += new DoWorkEventHandler(helper.GenerateDatabaseTableDoc_DoWork);
-			helper.backgroundWorker1.RunWorkerAsync(database);
+			helper.backgroundWorker.DoWork += new DoWorkEventHandler(helper.GenerateDatabaseTableDoc_DoWork);
+			helper.backgroundWorker.RunWorkerAsync(database);
 		}
 
 		void GenerateDatabaseTableDoc_DoWork(object sender, DoWorkEventArgs e)
@@ -253,8 +253,8 @@ namespace Cysadex.WinUI
 			// A table that never went through GenerateTableDoc(DatabaseSchema) has a null Tag, so
 			// its heading starts with an empty number followed by a space. A Tag left over from an
 			// earlier whole-database run is reused as it stands.
-			string LabelNumber = tableSchema.Tag == null ? string.Empty : tableSchema.Tag.ToString();
-			oPara.Range.Text = LabelNumber + " " + tableSchema.TableName+" "+tableSchema.Text;
+			string labelNumber = tableSchema.Tag == null ? string.Empty : tableSchema.Tag.ToString();
+			oPara.Range.Text = labelNumber + " " + tableSchema.TableName+" "+tableSchema.Text;
 			oPara.Range.Font.Name = "宋体";
 			oPara.Range.Font.Size = 12;
 
@@ -554,29 +554,29 @@ namespace Cysadex.WinUI
 			table.Borders.OutsideLineStyle = WdLineStyle.wdLineStyleSingle;
 			table.Borders.InsideLineStyle = WdLineStyle.wdLineStyleSingle;
 
-			Microsoft.Office.Interop.Word.Cell cellColumnName = table.Cell(1,1);
-			cellColumnName.Range.Text = "中文名称";
+			Microsoft.Office.Interop.Word.Cell cellText = table.Cell(1,1);
+			cellText.Range.Text = "中文名称";
+			cellText.Range.Bold=1;
+			cellText.Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphCenter;
+			cellText.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalCenter;
+
+			Microsoft.Office.Interop.Word.Cell cellColumnName = table.Cell(1,2);
+			cellColumnName.Range.Text = "编码名称";
 			cellColumnName.Range.Bold=1;
 			cellColumnName.Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphCenter;
 			cellColumnName.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalCenter;
 
-			Microsoft.Office.Interop.Word.Cell cellDataType = table.Cell(1,2);
-			cellDataType.Range.Text = "编码名称";
+			Microsoft.Office.Interop.Word.Cell cellInputControl = table.Cell(1,3);
+			cellInputControl.Range.Text = "输入控制";
+			cellInputControl.Range.Bold=1;
+			cellInputControl.Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphCenter;
+			cellInputControl.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalCenter;
+
+			Microsoft.Office.Interop.Word.Cell cellDataType = table.Cell(1,4);
+			cellDataType.Range.Text = "数据类型";
 			cellDataType.Range.Bold=1;
 			cellDataType.Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphCenter;
 			cellDataType.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalCenter;
-
-			Microsoft.Office.Interop.Word.Cell cellInoutControl = table.Cell(1,3);
-			cellInoutControl.Range.Text = "输入控制";
-			cellInoutControl.Range.Bold=1;
-			cellInoutControl.Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphCenter;
-			cellInoutControl.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalCenter;
-
-			Microsoft.Office.Interop.Word.Cell cellType = table.Cell(1,4);
-			cellType.Range.Text = "数据类型";
-			cellType.Range.Bold=1;
-			cellType.Range.ParagraphFormat.Alignment=WdParagraphAlignment.wdAlignParagraphCenter;
-			cellType.VerticalAlignment = WdCellVerticalAlignment.wdCellAlignVerticalCenter;
 
 			Microsoft.Office.Interop.Word.Cell cellLength = table.Cell(1,5);
 			cellLength.Range.Text = "长度";
